@@ -101,6 +101,7 @@ namespace evlero.Tests
 				Assert.Equal("Written", Send(form, 2, "200 AAEAAg==", true));
 				Assert.Equal("1 2", Send(form, 0, "200 2", false));
 				Assert.Equal("AAEAAg==", Send(form, 0, "200 2", true));
+				Assert.EndsWith("code 2", Send(form, 0, "65535 2", false));
 				Find<TextBox>(form, "textBoxAddr").Text = "9";
 				Assert.Contains("time", Send(form, 0, "100 1", false).ToLower());
 				Find<Button>(form, "buttonOpen").PerformClick();
