@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text;
 using System.Windows.Forms;
 using App.Serial;
 using Base64Codec;
