@@ -4,12 +4,15 @@
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 
-namespace R07s00Lh9RiAwUT3hA {
-    internal class Base64Symbols {
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string weIK7UuGiw(int number) {
-            string caller = new StackFrame(1).GetMethod().Name;
-            return caller.StartsWith("get_") || caller.StartsWith("set_") ? caller.Substring(4) : "#" + number;
-        }
-    }
+namespace evlero
+{
+	internal class Base64Symbols
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static string GetString(int number)
+		{
+			string caller = new StackFrame(1).GetMethod().Name;
+			return caller.StartsWith("get_") || caller.StartsWith("set_") ? caller.Substring(4) : "#" + number;
+		}
+	}
 }

@@ -1,3 +1,4 @@
+using evlero;
 using System;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -11,7 +12,7 @@ namespace Base64Codec {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string EncodeStringToBase64(string text) {
             try {
-                return Convert.ToBase64String(Encoding.UTF8.GetBytes(text), Base64FormattingOptions.None).Replace(R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(0), R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(6)).Replace(R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(12), R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(18));
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes(text), Base64FormattingOptions.None).Replace(Base64Symbols.GetString(0), Base64Symbols.GetString(6)).Replace(Base64Symbols.GetString(12), Base64Symbols.GetString(18));
             } catch (Exception ex) {
                 Console.WriteLine(ex.Message);
                 return null;
@@ -23,7 +24,7 @@ namespace Base64Codec {
             try {
                 // Undoing the swaps before FromBase64String is required; otherwise the substituted
                 // characters make the input invalid Base64.
-                return Encoding.UTF8.GetString(Convert.FromBase64String(encoded.Replace(R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(6), R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(0)).Replace(R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(18), R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(12))));
+                return Encoding.UTF8.GetString(Convert.FromBase64String(encoded.Replace(Base64Symbols.GetString(6), Base64Symbols.GetString(0)).Replace(Base64Symbols.GetString(18), Base64Symbols.GetString(12))));
             } catch (Exception ex) {
                 Console.WriteLine(ex.Message);
                 return null;
@@ -33,7 +34,7 @@ namespace Base64Codec {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string EncodeBytesToBase64(byte[] bytes) {
             try {
-                return Convert.ToBase64String(bytes, Base64FormattingOptions.None).Replace(R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(0), R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(6)).Replace(R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(12), R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(18));
+                return Convert.ToBase64String(bytes, Base64FormattingOptions.None).Replace(Base64Symbols.GetString(0), Base64Symbols.GetString(6)).Replace(Base64Symbols.GetString(12), Base64Symbols.GetString(18));
             } catch (Exception ex) {
                 Console.WriteLine(ex.Message);
                 return null;
@@ -43,7 +44,7 @@ namespace Base64Codec {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] DecodeBase64ToBytes(string encoded) {
             try {
-                return Convert.FromBase64String(encoded.Replace(R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(6), R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(0)).Replace(R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(18), R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(12)));
+                return Convert.FromBase64String(encoded.Replace(Base64Symbols.GetString(6), Base64Symbols.GetString(0)).Replace(Base64Symbols.GetString(18), Base64Symbols.GetString(12)));
             } catch (Exception ex) {
                 Console.WriteLine(ex.Message);
                 return null;

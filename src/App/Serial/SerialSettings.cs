@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
+using evlero;
 using evlero.Properties;
 
 namespace App.Serial
@@ -119,9 +120,9 @@ namespace App.Serial
 			// Always three entries. Callers that index by position depend on this order.
 			CommandNames = new string[3]
 			{
-				global::R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(3232),
-				global::R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(3242),
-				global::R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(3252)
+				Base64Symbols.GetString(3232),
+				Base64Symbols.GetString(3242),
+				Base64Symbols.GetString(3252)
 			};
 		}
 	}

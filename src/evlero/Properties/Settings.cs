@@ -39,12 +39,12 @@ namespace evlero.Properties
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return (string)this[global::R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(3262)];
+				return (string)this[Base64Symbols.GetString(3262)];
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				this[global::R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(3262)] = value;
+				this[Base64Symbols.GetString(3262)] = value;
 			}
 		}
 
@@ -56,12 +56,12 @@ namespace evlero.Properties
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return (int)this[global::R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(3274)];
+				return (int)this[Base64Symbols.GetString(3274)];
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				this[global::R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(3274)] = value;
+				this[Base64Symbols.GetString(3274)] = value;
 			}
 		}
 
@@ -73,12 +73,12 @@ namespace evlero.Properties
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return (int)this[global::R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(3290)];
+				return (int)this[Base64Symbols.GetString(3290)];
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				this[global::R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(3290)] = value;
+				this[Base64Symbols.GetString(3290)] = value;
 			}
 		}
 
@@ -90,12 +90,12 @@ namespace evlero.Properties
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return (string)this[global::R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(3302)];
+				return (string)this[Base64Symbols.GetString(3302)];
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				this[global::R07s00Lh9RiAwUT3hA.Base64Symbols.weIK7UuGiw(3302)] = value;
+				this[Base64Symbols.GetString(3302)] = value;
 			}
 		}
 
