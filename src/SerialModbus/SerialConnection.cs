@@ -52,7 +52,7 @@ namespace SerialModbus {
             // Name, baud and parity must be set before Open; they are applied on each call.
             try {
                 GetSerialPort().PortName = SerialSettings.Port;
-                GetSerialPort().BaudRate = (int)SerialSettings.Baud;
+                GetSerialPort().BaudRate = SerialSettings.Baud;
                 // Parity code 1 is odd, 2 is even, and any other value falls back to none.
                 switch (SerialSettings.Parity) {
                     case 1: {
