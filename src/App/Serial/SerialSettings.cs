@@ -112,13 +112,13 @@ namespace App.Serial
 			// Boxed as object[] so the list can go straight into a ComboBox's Items.AddRange.
 			// Rates ascend from 600 to 115200, and the stored default Baud of 38400 is one of
 			// them.
-			BaudRates = new object[13]
+			BaudRates = new object[]
 			{
 				600, 1200, 2400, 4800, 9600, 14400, 19200, 28800, 38400, 57600,
 				76800, 96000, 115200
 			};
 			// Always three entries. Callers that index by position depend on this order.
-			CommandNames = new string[3]
+			CommandNames = new string[]
 			{
 				Base64Symbols.GetString(3232),
 				Base64Symbols.GetString(3242),

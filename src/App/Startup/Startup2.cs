@@ -11,7 +11,7 @@ namespace App.Startup
 		{
 			Application.EnableVisualStyles();
 			// Must run before any form is created, or WinForms throws.
-			Application.SetCompatibleTextRenderingDefault(defaultValue: false);
+			Application.SetCompatibleTextRenderingDefault(false);
 			// Command-line arguments go to the main form.
 			Application.Run(new FormMain(args));
 		}
