@@ -4,12 +4,12 @@ namespace Crc16 {
     internal class Crc16Calculator {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static ushort ComputeCrc(byte[] data, int offset, int length) {
-            int crc = 65535;
+            int crc = 0xFFFF;
             for (int i = offset; i < offset + length; i++) {
-                crc ^= data[i] & 255;
+                crc ^= data[i] & 0xFF;
                 for (int bit = 0; bit < 8; bit++) {
                     if ((crc & 1) == 1) {
-                        crc = (crc >> 1) ^ 40961;
+                        crc = (crc >> 1) ^ 0xA001;
                     } else {
                         crc >>= 1;
                     }
