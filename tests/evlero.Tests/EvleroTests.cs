@@ -13,7 +13,7 @@ using Xunit;
 namespace evlero.Tests
 {
 	// Run through stubs/with-device: the device stand-in answers at /dev/ttyUSB0, address 1.
-	public class JobTests
+	public class EvleroTests
 	{
 		private static T Find<T>(Form form, string name) where T : Control
 		{
